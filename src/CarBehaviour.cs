@@ -226,17 +226,16 @@ public class CarBehaviour : LifeCycleAttacher, ICoreLoopEvents, IGameLoopEvents,
 		// relies on the lanes sitting symmetrically around X = 0.
 		m_CurrSide = m_CurrSide * -1;
 
-		// The second OnComplete takes the place of the first, so on completion only
-		// m_IsChangingLanes is reset and the smoke keeps playing.
+		// On completion the smoke stops and the lane change ends.
 		this.Rigidbody.DOMoveX(m_CurrSide, ChangingLanesTranslationAnimationDuration)
+					  .SetEase(TranslationAnimationCurve)
+					  .SetId(DOTweenIDs.CarTranslation)
 					  .OnComplete(() => 
 					  {
 						  this.SmokeLeft.Stop();
 						  this.SmokeRight.Stop();
-					  })
-					  .SetEase(TranslationAnimationCurve)
-					  .SetId(DOTweenIDs.CarTranslation)
-					  .OnComplete(() => { m_IsChangingLanes = false; });
+						  m_IsChangingLanes = false;
+					  });
 
 		m_CurrRotationObjective = m_CurrSide * -1;
 
@@ -587,11 +586,11 @@ public class CarBehaviour : LifeCycleAttacher, ICoreLoopEvents, IGameLoopEvents,
 				}
 			}
 
-			// eulerAngles.x is always between 0 and 360, so this test is never true and the
-			// wheelie torque is never applied.
-			if (this.transform.eulerAngles.x < -30)
+			// eulerAngles.x is between 0 and 360, so the pitch is tested signed (-180 to 180).
+			float pitch = this.transform.eulerAngles.x > 180 ? this.transform.eulerAngles.x - 360 : this.transform.eulerAngles.x;
+			if (pitch < -30)
 			{
-				if (this.transform.eulerAngles.x > -180)
+				if (pitch > -180)
 				{
 					this.Rigidbody.AddTorque(Vector3.right * AddedTorqueWhenDoingWheelie);
 				}

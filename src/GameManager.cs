@@ -75,7 +75,7 @@ public class GameManager : GameManagerBase, IInitializationEvents
             {
                 CarData DummyCarData = StorageManager.CarsData.GetRandomItem();
 
-                if (DummyCarData != null && DummyCarData.UnlockMode == UnlockType.Shop &&
+                if (DummyCarData != null && DummyCarData.UnlockMode == CarUnlockMode.Diamonds &&
                     !StorageManager.StorageData.IsCarUnlocked(DummyCarData.name))
                 {
                     OfferCarData = DummyCarData;

@@ -120,11 +120,9 @@ public class LevelManager : LevelManagerBase
     public override void OnGame_Start()
     {
         base.OnGame_Start();
-        // Level start is reported with the previous LevelData before a new one is built for the
-        // current level.
-        base.OnLevel_Start(m_CurrentLevelData);
 
         m_CurrentLevelData = new LevelData(SelectedLevel + 1);
+        base.OnLevel_Start(m_CurrentLevelData);
     }
 
     public override void OnGame_Pause()

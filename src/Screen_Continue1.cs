@@ -18,8 +18,8 @@ public class Screen_Continue1 : MenuScreenBase
     {
         base.Open();
         // Scores are read when the screen opens and are not updated while it stays open.
-        ScoreText.text = LevelManager.Score.ToString();
-        HighScoreText.text = LevelManager.HighScore.ToString();
+        ScoreText.text = LevelManager.CurrentDistance.ToString();
+        HighScoreText.text = StorageManager.StorageData.HighScore.ToString();
     }
 
     public void ContinueWithVideo()
