@@ -335,6 +335,7 @@ namespace Play
             if (car != null)
             {
                 Vector3 position = car.transform.position;
+                line.Append(" in lane " + Lane(position.x));
                 var ahead = EngineHost.AllObjects.Where(o => o.activeInHierarchy)
                     .Select(o => new { Object = o, Kind = Kind(o), Distance = o.transform.position.z - position.z })
                     .Where(a => a.Kind != null && a.Distance > 0 && a.Distance < k_AheadDistance)
@@ -342,11 +343,15 @@ namespace Play
                 line.Append(" ahead:");
                 foreach (var item in ahead)
                 {
-                    float x = item.Object.transform.position.x;
-                    line.AppendFormat(CultureInfo.InvariantCulture, " {0} {1} {2:0}m", item.Kind, x < -1 ? "left" : x > 1 ? "right" : "centre", item.Distance);
+                    line.AppendFormat(CultureInfo.InvariantCulture, " {0} {1} {2:0}m", item.Kind, Lane(item.Object.transform.position.x), item.Distance);
                 }
             }
             return line.ToString();
+        }
+
+        static string Lane(float i_X)
+        {
+            return i_X < -1 ? "left" : i_X > 1 ? "right" : "centre";
         }
 
         /// <summary>

@@ -6,6 +6,7 @@ public class Screen_Continue1 : MenuScreenBase
 {
     public Text ScoreText;
     public Text HighScoreText;
+    public int ContinueDiamondsCost = 50;
 
     protected override void SetRefs()
     {
@@ -24,9 +25,25 @@ public class Screen_Continue1 : MenuScreenBase
 
     public void ContinueWithVideo()
     {
+        // The run goes on only when the video's reward arrives.
+        AdsMediationManager.ShowRewardVideo(i_Network => Continue());
     }
 
     public void ContinueWithDiamonds()
     {
+        if (StorageManager.StorageData.Diamonds < ContinueDiamondsCost)
+        {
+            HUDManager.NotEnoughDiamondsAnim();
+            return;
+        }
+
+        StorageManager.StorageData.Diamonds -= ContinueDiamondsCost;
+        Continue();
+    }
+
+    private void Continue()
+    {
+        GameManager.OnGame_Continue();
+        Close();
     }
 }

@@ -122,24 +122,26 @@ namespace LorvaTor
 
     #region Components
     /// <summary>
-    /// A Button that also reports pointer down and up, while interactable.
+    /// A Button that also reports pointer down and up, while interactable (its CanvasGroups included).
     /// </summary>
     public class ExtendedButton : Button, IPointerDownHandler, IPointerUpHandler
     {
         public UnityEvent onDown = new UnityEvent();
         public UnityEvent onUp = new UnityEvent();
 
-        public void OnPointerDown(PointerEventData i_EventData)
+        public override void OnPointerDown(PointerEventData i_EventData)
         {
-            if (interactable)
+            base.OnPointerDown(i_EventData);
+            if (IsInteractable())
             {
                 onDown.Invoke();
             }
         }
 
-        public void OnPointerUp(PointerEventData i_EventData)
+        public override void OnPointerUp(PointerEventData i_EventData)
         {
-            if (interactable)
+            base.OnPointerUp(i_EventData);
+            if (IsInteractable())
             {
                 onUp.Invoke();
             }

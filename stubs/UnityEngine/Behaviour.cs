@@ -278,34 +278,25 @@ namespace UnityEngine
     {
     }
 
+    // Inspector hints; they carry no behaviour here.
     public class HeaderAttribute : Attribute
     {
-        public readonly string header;
-
         public HeaderAttribute(string i_Header)
         {
-            header = i_Header;
         }
     }
 
     public class TooltipAttribute : Attribute
     {
-        public readonly string tooltip;
-
         public TooltipAttribute(string i_Tooltip)
         {
-            tooltip = i_Tooltip;
         }
     }
 
     public class RangeAttribute : Attribute
     {
-        public readonly float min, max;
-
         public RangeAttribute(float i_Min, float i_Max)
         {
-            min = i_Min;
-            max = i_Max;
         }
     }
 

@@ -291,40 +291,22 @@ namespace UnityEngine
     #endregion
 
     #region Random
-    /// <summary>Xorshift128 seeded like Unity's InitState.</summary>
+    /// <summary>Seedable draws through System.Random.</summary>
     public static class Random
     {
-        private static uint s_X, s_Y, s_Z, s_W;
-
-        static Random()
-        {
-            InitState(Environment.TickCount);
-        }
+        private static System.Random s_Random = new System.Random();
 
         public static void InitState(int i_Seed)
         {
-            s_X = (uint)i_Seed;
-            s_Y = s_X * 1812433253u + 1;
-            s_Z = s_Y * 1812433253u + 1;
-            s_W = s_Z * 1812433253u + 1;
+            s_Random = new System.Random(i_Seed);
         }
 
-        private static uint Next()
-        {
-            uint t = s_X ^ (s_X << 11);
-            s_X = s_Y;
-            s_Y = s_Z;
-            s_Z = s_W;
-            return s_W = s_W ^ (s_W >> 19) ^ t ^ (t >> 8);
-        }
-
-        /// <summary>0..1, both included.</summary>
-        public static float value => (Next() & 0x7FFFFF) / 8388607f;
+        public static float value => (float)s_Random.NextDouble();
 
         public static float Range(float i_Min, float i_Max) => i_Min + (i_Max - i_Min) * value;
 
         /// <summary>i_Max excluded; i_Min when the range is empty.</summary>
-        public static int Range(int i_Min, int i_Max) => i_Max > i_Min ? i_Min + (int)(Next() % (uint)(i_Max - i_Min)) : i_Min;
+        public static int Range(int i_Min, int i_Max) => i_Max > i_Min ? s_Random.Next(i_Min, i_Max) : i_Min;
 
         public static Vector3 insideUnitSphere
         {
