@@ -55,6 +55,7 @@ namespace Play
                 return true;
             }
 
+            string rest = string.Join(" ", words.Skip(1));
             switch (words[0])
             {
                 case "quit":
@@ -79,10 +80,10 @@ namespace Play
                     Frames(1);
                     break;
                 case "click":
-                    GameObject target = Find(words[1], false);
+                    GameObject target = Find(rest, false);
                     if (target == null)
                     {
-                        Console.WriteLine("no button " + words[1]);
+                        Console.WriteLine("no button " + rest);
                         break;
                     }
                     EngineHost.Click(target);
@@ -93,7 +94,7 @@ namespace Play
                     Frames(1);
                     break;
                 case "show":
-                    Show(words.Length > 1 ? words[1] : null);
+                    Show(words.Length > 1 ? rest : null);
                     break;
                 default:
                     Console.WriteLine("unknown command " + words[0]);

@@ -21,6 +21,9 @@ namespace DG.Tweening
         internal AnimationCurve m_Curve;
         internal TweenCallback m_OnComplete;
 
+        // Slack for the frame times that add up just short of a duration (50 * 0.02f < 1).
+        internal const float Eps = 1e-4f;
+
         // Moves to i_Time seconds after the tween began (delay included); true once it has ended.
         internal bool Goto(float i_Time)
         {
@@ -28,12 +31,12 @@ namespace DG.Tweening
             {
                 return true;
             }
-            if (i_Time < m_Delay)
+            if (i_Time + Eps < m_Delay)
             {
                 return false;
             }
-            float time = i_Time - m_Delay;
-            bool end = time >= m_Duration;
+            float time = Math.Max(0, i_Time - m_Delay);
+            bool end = time + Eps >= m_Duration;
             Render(end ? m_Duration : time, end);
             if (end && !m_Killed)
             {
@@ -144,7 +147,7 @@ namespace DG.Tweening
                 {
                     return;
                 }
-                if (i_End || i_Time >= start)
+                if (i_End || i_Time + Eps >= start)
                 {
                     tween.Goto(i_End ? float.PositiveInfinity : i_Time - start);
                 }
@@ -248,12 +251,23 @@ namespace DG.Tweening
             }
         }
 
+        // The tweens of a world that EngineHost.Reset destroyed (with the updater) are dropped.
+        private static List<Tween> Tweens
+        {
+            get
+            {
+                if (s_Updater == null)
+                {
+                    s_Tweens.Clear();
+                }
+                return s_Tweens;
+            }
+        }
+
         internal static void Add(Tween i_Tween)
         {
-            if (s_Updater == null)
+            if (Tweens.Count == 0 && s_Updater == null)
             {
-                // The first tween, or the first since EngineHost.Reset destroyed the updater and its world.
-                s_Tweens.Clear();
                 GameObject go = new GameObject("[DOTween]");
                 s_Updater = go.AddComponent<Updater>();
                 UnityEngine.Object.DontDestroyOnLoad(go);
@@ -290,13 +304,13 @@ namespace DG.Tweening
         // Kills the tweens whose id or target is i_IdOrTarget.
         public static void Kill(object i_IdOrTarget)
         {
-            s_Tweens.FindAll(t => t.Matches(i_IdOrTarget)).ForEach(End);
+            Tweens.FindAll(t => t.Matches(i_IdOrTarget)).ForEach(End);
         }
 
         // Sends the matching tweens to their end, runs their OnComplete and kills them.
         public static void Complete(object i_IdOrTarget)
         {
-            foreach (Tween tween in s_Tweens.FindAll(t => t.Matches(i_IdOrTarget)))
+            foreach (Tween tween in Tweens.FindAll(t => t.Matches(i_IdOrTarget)))
             {
                 if (!tween.m_Killed)
                 {
