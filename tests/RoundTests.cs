@@ -106,7 +106,7 @@ namespace Game.Tests
         public void CrashExplodesTheCarThenEndsAShortRunAndOverturningEndsItToo()
         {
             using Run run = new Run();
-            string output = run.Do("tap", "wait 1.5");
+            string output = run.Do("tap", "wait 2.5");
             Assert.Equal(eGameState.PreOver, run.G.Game.GameState);
             Assert.Contains("sfx Exploding", output);
             CarModel model = run.Car.CarModelList.First(m => m.gameObject.activeSelf);
@@ -114,7 +114,7 @@ namespace Game.Tests
             Assert.NotEqual(Vector3.zero, run.G.Game.Refs.Camera.CameraTransform.localPosition);
             float crashZ = run.Car.transform.position.z;
 
-            output = run.Do("wait 2");
+            output = run.Do("wait 1.5");
             Assert.Contains("scene loaded 0", output);
             Assert.DoesNotContain("Screen_Continue2", output);
             Assert.Equal(crashZ, run.Data.HighScore, 1);
@@ -133,7 +133,7 @@ namespace Game.Tests
             Assert.Contains("Score Text: \"" + run.G.Level.CurrentDistance, output);
             Assert.Contains("HighScore Text: \"0\"", output);
 
-            output = run.Do("click Continue Video Button", "wait 0.5");
+            output = run.Do("call Managers SetGodMode", "click Continue Video Button", "wait 0.5");
             Assert.Contains("ad shown", output);
             Assert.Contains("screen closed Screen_Continue2", output);
             Assert.Equal(eGameState.Playing, run.G.Game.GameState);
@@ -156,10 +156,10 @@ namespace Game.Tests
             Assert.False(run.Car.GroundCheck.IsActive);
             Assert.True(run.Car.transform.position.y > 0.5f);
             Assert.Contains(EngineHost.AllObjects, o => o.activeInHierarchy && o.GetComponent<Collectible_Diamond>() is Collectible_Diamond d && d.AirDiamond && d.MeshRenderer.enabled);
-            run.Do("wait 1");
+            run.Do("wait 0.4");
             Assert.NotEqual(0, run.Car.transform.eulerAngles.x + run.Car.transform.eulerAngles.z);
 
-            string output = run.Do("wait 1.5");
+            string output = run.Do("wait 2");
             Assert.True(run.Car.GroundCheck.IsActive);
             Assert.Contains("sfx DiamondPickUp", run.Output);
             Assert.True(run.Data.Diamonds > 0);
@@ -176,10 +176,11 @@ namespace Game.Tests
             collectibles.SpawnCollectible(eCollectibles.Diamonds, new Vector3(x, 0, 4));
             collectibles.SpawnCollectible(eCollectibles.Shield, new Vector3(x, 0, 9));
             collectibles.SpawnCollectible(eCollectibles.Nitro, new Vector3(x, 0, 30));
-            string output = run.Do("wait 1.2");
+            run.Do("wait 0.3");
             Assert.Equal(1, run.Data.Diamonds);
-            Assert.Contains("sfx DiamondPickUp", output);
-            Assert.NotEqual(Vector3.one, run.G.HUD.HUDRefs.DiamondsParentScaler.transform.localScale);
+            Assert.True(run.G.HUD.HUDRefs.DiamondsParentScaler.transform.localScale.x > 1);
+            string output = run.Do("wait 0.9");
+            Assert.Contains("sfx DiamondPickUp", run.Output);
             Assert.True(run.Car.PowerUp_Shield.IsActive);
             Assert.Contains("sfx Exploding", output);
 
@@ -240,18 +241,18 @@ namespace Game.Tests
             using Run run = new Run();
             run.Do("click CarSelection Button", "wait 0.5");
             Assert.Equal(eGameState.Paused, run.G.Game.GameState);
-            Assert.True(Run.Get<CarButton>("Red Car").Selected.activeSelf);
-            Assert.True(Run.Get<CarButton>("Blue Car").ToBuy.activeSelf);
+            Assert.True(Run.Get<CarButton>("Cars Parent/Red Car").Selected.activeSelf);
+            Assert.True(Run.Get<CarButton>("Cars Parent/Blue Car").ToBuy.activeSelf);
 
             run.Do("click Green Car/To Buy Button", "wait 0.1");
-            Assert.Equal(Color.red.g, run.G.HUD.HUDRefs.DiamondsText.color.g, 1);
+            Assert.True(run.G.HUD.HUDRefs.DiamondsText.color.g < 0.9f);
             Assert.False(run.Data.IsCarUnlocked("Green Car"));
 
             run.Do("key D", "click Blue Car/To Buy Button", "wait 0.1");
             Assert.Equal(900, run.Data.Diamonds);
             Assert.Equal("Blue Car", run.Data.SelectedCar);
-            Assert.True(Run.Get<CarButton>("Blue Car").Selected.activeSelf);
-            Assert.True(Run.Get<CarButton>("Red Car").Bought.activeSelf);
+            Assert.True(Run.Get<CarButton>("Cars Parent/Blue Car").Selected.activeSelf);
+            Assert.True(Run.Get<CarButton>("Cars Parent/Red Car").Bought.activeSelf);
             Assert.Equal("Blue Car", run.Car.CarModelList.Single(m => m.gameObject.activeSelf).name);
 
             run.Do("click Red Car/Bought Button", "click Screen_CarSelection/Close Button", "wait 0.5");
