@@ -229,7 +229,7 @@ namespace DG.Tweening
                     {
                         continue;
                     }
-                    // A tween on a destroyed object, or one whose callback fails, is killed as in DOTween's safe mode.
+                    // A tween on a destroyed object, or one that throws, is killed (DOTween's safe mode).
                     if (tween.m_Target is UnityEngine.Object target && target == null)
                     {
                         End(tween);
@@ -266,8 +266,10 @@ namespace DG.Tweening
 
         internal static void Add(Tween i_Tween)
         {
-            if (Tweens.Count == 0 && s_Updater == null)
+            if (s_Updater == null)
             {
+                // The first tween, or the first since EngineHost.Reset destroyed the updater.
+                s_Tweens.Clear();
                 GameObject go = new GameObject("[DOTween]");
                 s_Updater = go.AddComponent<Updater>();
                 UnityEngine.Object.DontDestroyOnLoad(go);

@@ -16,7 +16,6 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequest
     {
-        private static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         private readonly string m_Url;
 
         private UnityWebRequest(string i_Url)
@@ -42,7 +41,9 @@ namespace UnityEngine.Networking
             {
                 try
                 {
-                    using HttpResponseMessage response = await s_Client.GetAsync(m_Url);
+                    // A client per request, so it takes the proxy setting in force now.
+                    using HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+                    using HttpResponseMessage response = await client.GetAsync(m_Url);
                     downloadHandler.text = await response.Content.ReadAsStringAsync();
                     if (!response.IsSuccessStatusCode)
                     {
