@@ -354,14 +354,15 @@ namespace Play
             PowerUp_Nitro nitro = go.AddComponent<PowerUp_Nitro>();
             nitro.NitroParticles = Obj<ParticleSystem>("Nitro Particles", go.transform);
 
-            // Only the body is tagged Car, so each trigger sees the car once.
+            // Only the body is tagged Car, so each trigger sees the car once. It is centred on the car's pivot,
+            // so the car keeps its place when it turns over.
             GameObject body = Tagged(Obj("Car Body Collider", go.transform), Tags.Car.ToString(), k_CarLayer);
-            Box(body, new Vector3(0, 0.5f, 0), new Vector3(1.8f, 1, 4), false);
+            Box(body, Vector3.zero, new Vector3(1.8f, 1, 4), false);
             body.GetComponent<BoxCollider>().sharedMaterial = new PhysicMaterial { name = "Car" };
-            TriggerCheck groundCheck = Tagged(Obj("Ground Check", go.transform), "Untagged", k_CarLayer).AddComponent<TriggerCheck>();
+            TriggerCheck groundCheck = Tagged(Obj("Ground Check", go.transform, 0, -0.5f, 0), "Untagged", k_CarLayer).AddComponent<TriggerCheck>();
             groundCheck.TagToCheck = Tags.Ground;
             Box(groundCheck.gameObject, Vector3.zero, new Vector3(1.6f, 0.3f, 3), true);
-            TriggerCheck overturnedCheck = Tagged(Obj("Overturned Check", go.transform, 0, 1.1f, 0), "Untagged", k_CarLayer).AddComponent<TriggerCheck>();
+            TriggerCheck overturnedCheck = Tagged(Obj("Overturned Check", go.transform, 0, 0.6f, 0), "Untagged", k_CarLayer).AddComponent<TriggerCheck>();
             overturnedCheck.TagToCheck = Tags.Ground;
             Box(overturnedCheck.gameObject, Vector3.zero, new Vector3(1.6f, 0.3f, 3), true);
             Obj<ParticleSystem>("Smoke Left", go.transform).transform.localPosition = new Vector3(-0.8f, 0, -2);
@@ -373,7 +374,7 @@ namespace Play
             MeshRenderer shieldRenderer = shield.AddComponent<MeshRenderer>();
             shieldRenderer.material = Mat("Shield");
             shieldRenderer.material.SetFloat("_VisibilityAmount", 1);
-            Box(shield, new Vector3(0, 0.5f, 0.5f), new Vector3(3, 2.5f, 6), true);
+            Box(shield, new Vector3(0, 0, 0.5f), new Vector3(3, 2.5f, 6), true);
             shield.AddComponent<PowerUp_Shield>().SetRefs();
 
             Transform models = Obj("Models", go.transform).transform;

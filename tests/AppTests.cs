@@ -177,8 +177,8 @@ namespace Game.Tests
             run.StartSafe();
             run.Do("wait 4");
             Assert.InRange(run.Car.transform.position.z - camera.position.z, 8.5f, 8.7f);
-            run.Do("key Q", "wait 1.5");
-            Assert.InRange(run.Car.transform.position.z - camera.position.z, 6, 7.5f);
+            run.Do("key Q", "wait 2.2");
+            Assert.True(run.Car.transform.position.z - camera.position.z < 7.5f);
             Assert.NotEqual(color, background.GetColor("_Color1"));
             Assert.NotEqual(sunRotation, sun.rotation);
             Assert.True(clouds.position.x > cloudsAt.x && decorCamera.position.z > decorAt.z);

@@ -133,11 +133,12 @@ namespace Game.Tests
             Assert.Contains("Score Text: \"" + run.G.Level.CurrentDistance, output);
             Assert.Contains("HighScore Text: \"0\"", output);
 
-            output = run.Do("call Managers SetGodMode", "click Continue Video Button", "wait 0.5");
+            output = run.Do("call Managers SetGodMode", "click Continue Video Button");
             Assert.Contains("ad shown", output);
             Assert.Contains("screen closed Screen_Continue2", output);
             Assert.Equal(eGameState.Playing, run.G.Game.GameState);
             Assert.Equal(Quaternion.identity, run.Car.transform.rotation);
+            Assert.Equal(0.5f, run.Car.transform.position.y, 2);
             Assert.Equal(run.Car.transform.position.x, run.G.Level.SpawnXPosition * System.Math.Sign(run.Car.transform.position.x));
             Assert.True(run.Car.PowerUp_Shield.IsActive);
 
@@ -159,7 +160,7 @@ namespace Game.Tests
             run.Do("wait 0.4");
             Assert.NotEqual(0, run.Car.transform.eulerAngles.x + run.Car.transform.eulerAngles.z);
 
-            string output = run.Do("wait 2");
+            string output = run.Do("wait 2.5");
             Assert.True(run.Car.GroundCheck.IsActive);
             Assert.Contains("sfx DiamondPickUp", run.Output);
             Assert.True(run.Data.Diamonds > 0);

@@ -58,7 +58,7 @@ namespace UnityEngine
         #region State
 
         private const float k_Touch = 0.001f;        // boxes this close count as touching
-        private const float k_RestTolerance = 0.1f;  // how far below a face a bottom may start and still rest on it
+        private const float k_RestTolerance = 0.1f;  // how far below a face a box's centre may start and still rest on it
 
         private static readonly uint[] m_Ignore = new uint[32];
         private static Dictionary<long, Contact> m_Contacts = new Dictionary<long, Contact>();
@@ -170,12 +170,12 @@ namespace UnityEngine
             return all;
         }
 
-        /// <summary>Integrates the body, then lifts its solid boxes onto the static faces they sank into.</summary>
+        /// <summary>Integrates the body, then lifts its solid boxes whose centre was above a static face onto it.</summary>
         private static void MoveAndRest(Rigidbody i_Body, float i_Dt, List<Entry> i_All)
         {
             List<Entry> own = i_All.FindAll(e => e.Live && e.Body == i_Body && !e.C.isTrigger);
-            // Where each box stood at the step's start: centre x, bottom y, centre z.
-            List<Vector3> start = own.ConvertAll(e => new Vector3((e.Min.x + e.Max.x) * 0.5f, e.Min.y, (e.Min.z + e.Max.z) * 0.5f));
+            // Where each box's centre stood at the step's start.
+            List<Vector3> start = own.ConvertAll(e => (e.Min + e.Max) * 0.5f);
             i_Body.Integrate(i_Dt);
             foreach (Entry e in own)
             {
