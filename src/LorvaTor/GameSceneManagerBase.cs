@@ -99,13 +99,6 @@ namespace LorvaTor
         #region Scenes
         private void OnSceneLoaded(Scene i_Scene, LoadSceneMode i_Mode)
         {
-            // A manager destroyed without messages (a host reset) only drops its subscription.
-            if (this == null)
-            {
-                OnDestroy();
-                return;
-            }
-
             if (!m_IsAppLaunched)
             {
                 m_IsAppLaunched = true;

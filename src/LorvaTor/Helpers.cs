@@ -17,12 +17,11 @@ public interface IMediator
 namespace LorvaTor
 {
     #region Utilities
+    /// <summary>
+    /// The framework's logger; the game's files only name it in a using alias.
+    /// </summary>
     public static class Logger
     {
-        public static void Log(string i_Message)
-        {
-            Debug.Log(i_Message);
-        }
     }
 
     public static class Utils
