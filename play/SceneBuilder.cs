@@ -83,8 +83,7 @@ namespace Play
 
         static Material Mat(string i_Name)
         {
-            Material material = new Material(i_Name);
-            return material;
+            return new Material(i_Name);
         }
 
         static MeshRenderer Mesh(string i_Name, Transform i_Parent)
@@ -143,8 +142,7 @@ namespace Play
         {
             GameObject ramp = Obj(i_Name, null);
             const float angle = 20;
-            GameObject slope = Tagged(Obj("Slope", ramp.transform, 0, 0, i_Length * 0.5f), "Untagged", k_GroundLayer);
-            slope.transform.localPosition = new Vector3(0, Mathf.Sin(angle * Mathf.Deg2Rad) * i_Length * 0.5f - 0.25f, i_Length * 0.5f);
+            GameObject slope = Tagged(Obj("Slope", ramp.transform, 0, Mathf.Sin(angle * Mathf.Deg2Rad) * i_Length * 0.5f - 0.25f, i_Length * 0.5f), "Untagged", k_GroundLayer);
             slope.transform.localRotation = Quaternion.Euler(-angle, 0, 0);
             Box(slope, Vector3.zero, new Vector3(i_Width, 0.5f, i_Length), false);
             Mesh("Mesh", slope.transform);
@@ -370,7 +368,6 @@ namespace Play
 
             // The bubble is on the Default layer, so it still meets obstacles while the car ignores them.
             GameObject shield = Obj("Shield", go.transform);
-            Mesh("Shield Mesh", shield.transform);
             MeshRenderer shieldRenderer = shield.AddComponent<MeshRenderer>();
             shieldRenderer.material = Mat("Shield");
             shieldRenderer.material.SetFloat("_VisibilityAmount", 1);

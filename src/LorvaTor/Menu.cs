@@ -36,8 +36,7 @@ namespace LorvaTor
         protected virtual void SetRefs()
         {
             // The first CanvasGroup on this object or below, inactive ones included.
-            CanvasGroup[] groups = GetComponentsInChildren<CanvasGroup>(true);
-            CanvasGroup = groups.Length > 0 ? groups[0] : null;
+            CanvasGroup = GetComponentInChildren<CanvasGroup>(true);
             Screen = transform.FindDeepChild<Transform>("Screen");
         }
 
