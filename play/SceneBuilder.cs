@@ -348,7 +348,8 @@ namespace Play
         {
             GameObject go = Tagged(Obj("Car", null), "Untagged", k_CarLayer);
             Rigidbody rigidbody = go.AddComponent<Rigidbody>();
-            rigidbody.drag = 0;
+            // The car's resistance: once nitro ends, it slows back to the level's top speed.
+            rigidbody.drag = 0.2f;
             PowerUp_Nitro nitro = go.AddComponent<PowerUp_Nitro>();
             nitro.NitroParticles = Obj<ParticleSystem>("Nitro Particles", go.transform);
 

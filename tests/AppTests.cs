@@ -175,9 +175,9 @@ namespace Game.Tests
             float intensity = fire.intensity;
 
             run.StartSafe();
-            run.Do("wait 4");
+            run.Do("wait 2");
             Assert.InRange(run.Car.transform.position.z - camera.position.z, 8.5f, 8.7f);
-            run.Do("key Q", "wait 2.2");
+            run.Do("wait 2", "key Q", "wait 2.2");
             Assert.True(run.Car.transform.position.z - camera.position.z < 7.5f);
             Assert.NotEqual(color, background.GetColor("_Color1"));
             Assert.NotEqual(sunRotation, sun.rotation);

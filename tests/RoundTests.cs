@@ -172,6 +172,7 @@ namespace Game.Tests
         {
             using Run run = new Run(9);
             CollectiblesManager collectibles = Singleton<Managers>.Instance.Local.Collectibles;
+            run.G.Level.EndlessMode = true;
             run.Do("tap");
             float x = run.Car.transform.position.x;
             collectibles.SpawnCollectible(eCollectibles.Diamonds, new Vector3(x, 0, 4));
@@ -191,9 +192,14 @@ namespace Game.Tests
             Assert.True(run.Car.Rigidbody.velocity.z > 31);
 
             collectibles.SpawnCollectible(eCollectibles.Diamonds, new Vector3(-x, 0, run.Car.transform.position.z + 20));
-            run.Do("wait 1.5");
+            run.Do("wait 1.6");
             Assert.False(collectibles.Refs.Diamonds.MeshRenderer.enabled);
             Assert.Equal(1, run.Data.Diamonds);
+
+            // Some seconds after the nitro's end the car is back near the level's top speed.
+            run.Do("wait 4.5");
+            Assert.False(run.Car.PowerUp_Nitro.IsActive);
+            Assert.InRange(run.Car.CurrVelocity, 27, 33);
         }
 
         [Fact]
@@ -202,7 +208,7 @@ namespace Game.Tests
             using Run run = new Run();
             run.Data.HighScore = 50;
             run.StartSafe();
-            string output = run.Do("wait 11");
+            string output = run.Do("wait 12");
             Assert.Equal(1, run.Data.CurrentLevel);
             Assert.Equal(eGameState.Finished, run.G.Game.GameState);
             Assert.Contains("screen opened Screen_LevelComplete", output);
