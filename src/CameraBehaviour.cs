@@ -75,9 +75,9 @@ public class CameraBehaviour : LifeCycleAttacher, ICoreLoopEvents, ILevelEvents
     #region CoreLoop
     public virtual void OnCoreLoop_Awake()
     {
-        // Captures the starting z gap and height, which the fixed update then keeps.
+        // Captures the starting z gap and height above the car, which the fixed update then keeps.
         m_OriginalDistanceFromTheCar = GameManager.Refs.Car.transform.position.z - transform.position.z;
-        m_OriginalHeight = transform.position.y;
+        m_OriginalHeight = transform.position.y - GameManager.Refs.Car.transform.position.y;
     }
     public virtual void OnCoreLoop_Start()
 	{

@@ -205,8 +205,9 @@ public class CarBehaviour : LifeCycleAttacher, ICoreLoopEvents, IGameLoopEvents,
 	{
 		if (IsInputTorqueEnabled)
 		{
-			// The tilt and spin limits apply only when input torque is enabled.
-			if (Mathf.Abs(this.transform.eulerAngles.x) > AngleToAllowChangingLanes
+			// The tilt and spin limits apply only when input torque is enabled; the tilt is read
+			// signed, as eulerAngles.x is between 0 and 360.
+			if (Mathf.Abs(Mathf.DeltaAngle(0, this.transform.eulerAngles.x)) > AngleToAllowChangingLanes
 			|| Mathf.Abs(this.Rigidbody.angularVelocity.x) > MaxAngularVelocityToChangeLanes)
 			{
 				return;
@@ -291,7 +292,7 @@ public class CarBehaviour : LifeCycleAttacher, ICoreLoopEvents, IGameLoopEvents,
 		DOTween.Kill(DOTweenIDs.OnIsGrounded);
 		// The ice material set on take-off stays briefly after landing, then switches back to the
 		// car's normal grip.
-		DOVirtual.DelayedCall(TimeUntilCarPhysicsMaterial, () => SetPhysicsMaterial(CarPhysicsMaterial));
+		DOVirtual.DelayedCall(TimeUntilCarPhysicsMaterial, () => SetPhysicsMaterial(CarPhysicsMaterial)).SetId(DOTweenIDs.OnIsGrounded);
 
 		this.GameManager.Refs.Camera.Shake(1);
 
@@ -320,6 +321,8 @@ public class CarBehaviour : LifeCycleAttacher, ICoreLoopEvents, IGameLoopEvents,
 
 	private void OnIsNotGrounded()
 	{
+		// A take-off cancels the grip that a landing still has pending.
+		DOTween.Kill(DOTweenIDs.OnIsGrounded);
 		SetPhysicsMaterial(IcePhysicsMaterial);
 
 		// Obstacles are ignored while airborne so the car cannot crash in mid-air.

@@ -112,8 +112,8 @@ public class StorageData : StorageDataBase
 
         CarAdsClicks[i_CarName]++;
 
-        // The check is >=, so every click after the threshold unlocks and selects the car again.
-        if (CarAdsClicks[i_CarName] >= i_AdsToUnlock)
+        // The car is unlocked and selected once; clicks after that only count.
+        if (CarAdsClicks[i_CarName] >= i_AdsToUnlock && IsCarUnlocked(i_CarName) == false)
         {
             UnlockAndSelectCar(i_CarName);
         }

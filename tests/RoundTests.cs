@@ -44,6 +44,12 @@ namespace Game.Tests
             Assert.Equal(-2.5f, run.Car.transform.position.x, 2);
             Assert.False(run.Car.SmokeLeft.isPlaying || run.Car.SmokeRight.isPlaying);
 
+            // With the tilt limit on, a car slightly nose-up (eulerAngles.x near 360) still changes lanes.
+            run.Car.IsInputTorqueEnabled = true;
+            run.Do("call Car Rotate -3 0 0", "tap", "wait 0.6");
+            Assert.Equal(2.5f, run.Car.transform.position.x, 2);
+            run.Car.IsInputTorqueEnabled = false;
+
             run.Car.transform.position += Vector3.up * 40;
             run.Do("hold 0.3");
             Assert.Equal(0, run.Car.Rigidbody.angularVelocity.x);

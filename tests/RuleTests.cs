@@ -22,7 +22,7 @@ namespace Game.Tests
         /// <summary>God mode on, then off once past 100 m: the next obstacle in the lane crashes the car.</summary>
         static string CrashPast100m(Run i_Run) => i_Run.Do("call Managers SetGodMode", "tap", "wait 3.6", "call Managers SetGodMode", "wait 3");
 
-        // Watched ads count from 0 (kept across launches), each returns the ads left, and the car unlocks and is selected at exactly its number.
+        // Watched ads count from 0 (kept across launches), each returns the ads left, and the car unlocks and is selected at its number, once.
         [Fact]
         public void AdsCarCountsFromZeroAndUnlocksAtItsNumber()
         {
@@ -40,6 +40,10 @@ namespace Game.Tests
             Assert.True(r.Data.IsCarUnlocked("Yellow Car"));
             Assert.Equal("Yellow Car", r.Data.SelectedCar);
             Assert.Equal("Selected", State("Yellow Car"));
+            r.Data.SetSelectedCar("Red Car");
+            Assert.Equal(-1, r.Data.IncreaseCarAdsClick("Yellow Car", 3));
+            Assert.Equal(new[] { "Red Car", "Yellow Car" }, r.Data.CarsUnlocked);
+            Assert.Equal("Red Car", r.Data.SelectedCar);
         }
 
         // A time car counts down from the first launch in HH:MM:SS with days as hours, then unlocks itself (Bought, not selected).

@@ -158,7 +158,9 @@ namespace LorvaTor
         public void Open(string i_Message, MessageBoxConfig i_MessageBoxConfig)
         {
             gameObject.SetActive(true);
-            StartCoroutine(OpenCoroutine(i_Message, i_MessageBoxConfig));
+            // The menu manager stays active, so a message waiting in the queue outlives this
+            // object's deactivation on close.
+            MenuManager.StartCoroutine(OpenCoroutine(i_Message, i_MessageBoxConfig));
         }
 
         public IEnumerator OpenCoroutine(string i_Message, MessageBoxConfig i_MessageBoxConfig)

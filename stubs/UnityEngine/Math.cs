@@ -204,6 +204,8 @@ namespace UnityEngine
         public static float Clamp01(float v) => Clamp(v, 0, 1);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0;
+        /// <summary>The shortest signed turn from a to b, in degrees (-180 to 180).</summary>
+        public static float DeltaAngle(float a, float b) => ((b - a) % 360 + 540) % 360 - 180;
 
         public static bool Approximately(float a, float b)
         {

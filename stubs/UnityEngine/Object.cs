@@ -286,7 +286,9 @@ namespace UnityEngine
                     }
                     else
                     {
+                        // As in Unity, an object that goes inactive stops its scripts' coroutines.
                         mb.Deactivate();
+                        mb.StopAllCoroutines();
                     }
                 }
             }
