@@ -590,7 +590,7 @@ public class CarBehaviour : LifeCycleAttacher, ICoreLoopEvents, IGameLoopEvents,
 			}
 
 			// eulerAngles.x is between 0 and 360, so the pitch is tested signed (-180 to 180).
-			float pitch = this.transform.eulerAngles.x > 180 ? this.transform.eulerAngles.x - 360 : this.transform.eulerAngles.x;
+			float pitch = Mathf.DeltaAngle(0, this.transform.eulerAngles.x);
 			if (pitch < -30)
 			{
 				if (pitch > -180)
