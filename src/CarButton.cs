@@ -1,5 +1,5 @@
 using LorvaTor;
-using Sirenix_Wrapper;
+using Sirenix.OdinInspector;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

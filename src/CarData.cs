@@ -1,4 +1,4 @@
-using Sirenix_Wrapper;
+using Sirenix.OdinInspector;
 using UnityEngine;
 
 /// <summary>

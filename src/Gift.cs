@@ -1,5 +1,5 @@
 using LorvaTor;
-using Sirenix_Wrapper;
+using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.UI;
 

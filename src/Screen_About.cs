@@ -1,5 +1,5 @@
 using LorvaTor;
-using Sirenix_Wrapper;
+using Sirenix.Utilities;
 using UnityEngine;
 using UnityEngine.UI;
 

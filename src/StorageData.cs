@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Sirenix_Wrapper;
+using Sirenix.OdinInspector;
+using Sirenix.Serialization;
 using UnityEngine;
 
 /// <summary>

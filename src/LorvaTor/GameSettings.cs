@@ -8,7 +8,7 @@ namespace LorvaTor
     /// The game's global settings (the "Settings" config asset).
     /// </summary>
     [Sirenix.Utilities.GlobalConfig("Settings")]
-    public class GameSettings : Sirenix_Wrapper.GlobalConfig<GameSettings>
+    public class GameSettings : Sirenix.Utilities.GlobalConfig<GameSettings>
     {
         public AdsMediationSettings AdsMediation = new AdsMediationSettings();
         public AboutSettings About = new AboutSettings();

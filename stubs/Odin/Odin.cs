@@ -13,6 +13,7 @@ namespace Sirenix.OdinInspector
     public class EnumToggleButtonsAttribute : Attribute { }
     public class HideMonoScriptAttribute : Attribute { }
     public class HideReferenceObjectPickerAttribute : Attribute { }
+    public class InlineEditorAttribute : Attribute { }
 
     public class PropertyOrderAttribute : Attribute
     {
@@ -22,6 +23,11 @@ namespace Sirenix.OdinInspector
     public class BoxGroupAttribute : Attribute
     {
         public BoxGroupAttribute(string i_Group) { }
+    }
+
+    public class ShowIfAttribute : Attribute
+    {
+        public ShowIfAttribute(string i_Member, object i_Value) { }
     }
 }
 
