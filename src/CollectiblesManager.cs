@@ -20,7 +20,6 @@ public class CollectiblesManager : LifeCycleAttacher, ICoreLoopEvents
     [Tooltip("When the car passes along side the collectible but don't pick it up")]
     public float TimeToDisappearCollectible = 0.5f;
 
-    private Collectible m_DummyCollectible;
     private int m_DummyInt = 0;
     /// <summary>
     /// Assumes the enum values run 0..n-1 with no gaps, because SpawnRandom casts the index

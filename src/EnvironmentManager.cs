@@ -27,8 +27,6 @@ public class EnvironmentManager : LifeCycleAttacher, ICoreLoopEvents
     public Vector2 ExplosionUpModifierRange = new Vector2(5, 10);
 
 
-    private int m_DummyInt = 0;
-
     public float BackgroundTweenColorDuration = 10;
     public float TimeToResetGroundBlock = 1;
     

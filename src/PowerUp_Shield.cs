@@ -30,12 +30,6 @@ public class PowerUp_Shield : LifeCycleAttacher, ICoreLoopEvents, IGameLoopEvent
     private float m_OriginalVisibility = 0;
     private Vector3 m_OriginalScale;
     private Sequence m_ShieldSequence;
-
-    /// <summary>
-    /// Not read in this class.
-    /// </summary>
-    private RaycastHit m_DummyHit;
-    private RaycastHit m_DummyHit2;
     
     //===============
 

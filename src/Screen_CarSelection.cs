@@ -66,7 +66,7 @@ public class Screen_CarSelection : MenuScreenBase, IStorageEvents
 
         if (RestorePurchasesContainer != null)
         {
-            RestorePurchasesContainer.gameObject.SetActive(false);
+            RestorePurchasesContainer.SetActive(false);
         }
     }
 

@@ -94,8 +94,7 @@ public class StorageData : StorageDataBase
 
     public bool IsCarUnlocked(string i_CarName)
     {
-        var val = CarsUnlocked.Contains(i_CarName);
-        return val;
+        return CarsUnlocked.Contains(i_CarName);
     }
 
     /// <summary>

@@ -169,11 +169,7 @@ namespace LorvaTor
             {
                 // Several waiting coroutines can all resume in the same frame once the box frees
                 // up, because each only marks it busy after resuming.
-                yield return new WaitUntil(() =>
-                {
-                    bool returnValue = true;
-                    return m_IsAvailable == returnValue;
-                });
+                yield return new WaitUntil(() => m_IsAvailable);
             }
             m_IsAvailable = false;
             MessageText.text = i_Message;

@@ -31,11 +31,6 @@ namespace UnityEngine
         FreezeAll = 126
     }
 
-    /// <summary>A ray cast result; the code only declares variables of it.</summary>
-    public struct RaycastHit
-    {
-    }
-
     /// <summary>The other side of a solid contact, as OnCollisionEnter receives it.</summary>
     public class Collision
     {
