@@ -217,8 +217,8 @@ public class CarBehaviour : LifeCycleAttacher, ICoreLoopEvents, IGameLoopEvents,
 		// Kill any running lane tweens first so a fresh tap restarts the movement and the yaw from
 		// the current state.
 		DOTween.Kill(DOTweenIDs.CarTranslation);
-		DOTween.Kill(DOTweenIDs.CarRotation1);
-		DOTween.Kill(DOTweenIDs.CarRotation2);
+		DOTween.Kill(DOTweenIDs.CarRotationBlend);
+		DOTween.Kill(DOTweenIDs.CarRotationYaw);
 
 		this.SmokeLeft.Play();
 		this.SmokeRight.Play();
@@ -250,7 +250,7 @@ public class CarBehaviour : LifeCycleAttacher, ICoreLoopEvents, IGameLoopEvents,
 							  x => { m_CurrRotationLerp = x; },
 							  1,
 							  ChangingLanesRotationAnimationDuration * 0.35f)
-							.SetId(DOTweenIDs.CarRotation1);
+							.SetId(DOTweenIDs.CarRotationBlend);
 		}
 
 		DOTween.To(() => { return m_CurrRotationObjective; },
@@ -258,7 +258,7 @@ public class CarBehaviour : LifeCycleAttacher, ICoreLoopEvents, IGameLoopEvents,
 						  (90 * Mathf.Sign(m_CurrSide)),
 						  ChangingLanesRotationAnimationDuration)
 						  .SetEase(RotationAnimationCurve)
-						  .SetId(DOTweenIDs.CarRotation2);
+						  .SetId(DOTweenIDs.CarRotationYaw);
 
 		m_IsChangingLanes = true;
 	}
@@ -467,8 +467,8 @@ public class CarBehaviour : LifeCycleAttacher, ICoreLoopEvents, IGameLoopEvents,
 			this.SmokeLeft.Stop();
 			this.SmokeRight.Stop();
 			DOTween.Kill(DOTweenIDs.CarTranslation);
-			DOTween.Kill(DOTweenIDs.CarRotation1);
-			DOTween.Kill(DOTweenIDs.CarRotation2);
+			DOTween.Kill(DOTweenIDs.CarRotationBlend);
+			DOTween.Kill(DOTweenIDs.CarRotationYaw);
 
 			this.m_ActiveCarModel.ExplodingObject.Explode(false);
 			this.PowerUp_Nitro.NitroParticles.Stop();

@@ -18,7 +18,7 @@ public class GiftBase : LifeCycleAttacher, ICoreLoopEvents
     #endregion
 
     #region Private
-    protected TimeSpan deltaTime;
+    protected TimeSpan m_TimeLeft;
     #endregion
 
     #region Properties
@@ -74,9 +74,9 @@ public class GiftBase : LifeCycleAttacher, ICoreLoopEvents
     {
         // Negative once the gift time has passed, so a deadline already behind the clock goes
         // straight to the ready branch.
-        deltaTime = GiftTime - DateTime.Now;
+        m_TimeLeft = GiftTime - DateTime.Now;
 
-        if (deltaTime.TotalMinutes > 0)
+        if (m_TimeLeft.TotalMinutes > 0)
         {
             WaitingForGift();
         }
@@ -96,10 +96,10 @@ public class GiftBase : LifeCycleAttacher, ICoreLoopEvents
     {
         // Only the Minutes and Seconds parts are shown, so hours drop out of the text: 1h 05m 09s
         // reads "05:09".
-        m_TimeRemainingText = String.Format("{0}:{1}", deltaTime.Minutes.ToString("00"), deltaTime.Seconds.ToString("00"));
+        m_TimeRemainingText = String.Format("{0}:{1}", m_TimeLeft.Minutes.ToString("00"), m_TimeLeft.Seconds.ToString("00"));
         // Fraction of the wait already elapsed: with MinutesToAdd 60 and 15 minutes left, (60 -
         // 15) / 60 = 0.75.
-        m_ProgressPercentage = (float)((MinutesToAdd - deltaTime.TotalMinutes) / MinutesToAdd);
+        m_ProgressPercentage = (float)((MinutesToAdd - m_TimeLeft.TotalMinutes) / MinutesToAdd);
     }
 
     protected virtual void GiftReady()

@@ -17,10 +17,7 @@ public class StorageData : StorageDataBase
 
     private string m_SelectedCar = string.Empty;
 
-    /// <summary>
-    /// This is the backing list for CarsUnlocked. The names differ but it is the same list.
-    /// </summary>
-    private List<string> m_CarsPurchased = new List<string>();
+    private List<string> m_CarsUnlocked = new List<string>();
 
     private Dictionary<string, int> m_CarAdsClicks = new Dictionary<string, int>();
 
@@ -48,8 +45,8 @@ public class StorageData : StorageDataBase
     [ShowInInspector, SerializeField, OdinSerialize]
     public List<string> CarsUnlocked
     {
-        get { return m_CarsPurchased; }
-        set { SetValue(ref m_CarsPurchased, value); }
+        get { return m_CarsUnlocked; }
+        set { SetValue(ref m_CarsUnlocked, value); }
     }
 
     [BoxGroup("Cars")]

@@ -37,7 +37,7 @@ namespace LorvaTor
         public Button Next;
 
 
-        private Button[] _Buttons;
+        private Button[] m_Buttons;
 
         [ShowInInspector]
         [ReadOnly]
@@ -64,17 +64,17 @@ namespace LorvaTor
 
         #region Helpers
 
-        private Button[] m_Buttons
+        private Button[] Buttons
         {
             get
             {
                 // Built lazily on first use so the array holds the button references after SetRefs
                 // assigns them.
-                if (_Buttons == null || _Buttons.Length == 0)
+                if (m_Buttons == null || m_Buttons.Length == 0)
                 {
-                    _Buttons = new Button[] { Ok, Yes, No, Next };
+                    m_Buttons = new Button[] { Ok, Yes, No, Next };
                 }
-                return _Buttons;
+                return m_Buttons;
             }
         }
         #endregion
@@ -231,7 +231,7 @@ namespace LorvaTor
 
         private void clearAllListeners()
         {
-            foreach (Button button in m_Buttons)
+            foreach (Button button in Buttons)
             {
                 if (button != null)
                 {
@@ -241,7 +241,7 @@ namespace LorvaTor
         }
 
         /// <summary>
-        /// Animate or Set the the scale of the MessageBox.
+        /// Animate or Set the scale of the MessageBox.
         /// </summary>
         public void SetSize(float i_Size, bool i_Animate = false, bool i_SetWithoutAnimation = false)
         {
@@ -266,7 +266,7 @@ namespace LorvaTor
             m_IsAvailable = CanvasGroup.interactable = true;
         }
         /// <summary>
-        /// Set the the LocalPosition of the MessageBox screen.
+        /// Set the LocalPosition of the MessageBox screen.
         /// </summary>
         /// <param name="i_LocalPosition"></param>
         public void SetPosition(Vector2 i_LocalPosition)
