@@ -98,8 +98,8 @@ public class CarBehaviour : LifeCycleAttacher, ICoreLoopEvents, IGameLoopEvents,
 	[Tooltip("Radius used on the sphere cast when searching for obstacles to destroy")]
 	public Vector2 ExploderSphereRadius = new Vector2(20, 50);
 
-	private GameObject m_DummyGameObject;
-	private float m_DummyFloat;
+	private GameObject m_AirDiamond;
+	private float m_Flips;
 	private Vector3 m_DummyVector3;
 
 	[Button]
@@ -382,9 +382,9 @@ public class CarBehaviour : LifeCycleAttacher, ICoreLoopEvents, IGameLoopEvents,
 			// the arc.
 			if (i % AirDiamondEachXFrames == 0)
 			{
-				m_DummyGameObject = this.PoolManager.Dequeue(ePoolType.Diamonds);
-				m_DummyGameObject.GetComponent<Collectible>().SetVisibility(true);
-				m_DummyGameObject.transform.position = m_CalculatedPathPosition;
+				m_AirDiamond = this.PoolManager.Dequeue(ePoolType.Diamonds);
+				m_AirDiamond.GetComponent<Collectible>().SetVisibility(true);
+				m_AirDiamond.transform.position = m_CalculatedPathPosition;
 			}
 		}
 
@@ -394,13 +394,13 @@ public class CarBehaviour : LifeCycleAttacher, ICoreLoopEvents, IGameLoopEvents,
 	private void SetAirRotation()
 	{
 		// Number of whole flips. With 200 frames and a FlipTime of 1, 200 × 0.01 / 1 = 2 flips.
-		m_DummyFloat = Mathf.FloorToInt((m_AirFrames * 0.01f) / FlipTime);
+		m_Flips = Mathf.FloorToInt((m_AirFrames * 0.01f) / FlipTime);
 		int rand = Random.Range(0, m_CarFlipAnimationsCount + 1);
 		if (rand == 0)
 		{
-			if(Mathf.Abs(m_DummyFloat) > 0)
+			if(Mathf.Abs(m_Flips) > 0)
 			{
-				this.Rigidbody.DORotate(Vector3.right * 360 * m_DummyFloat, FlipTime * Mathf.Abs(m_DummyFloat), RotateMode.FastBeyond360)
+				this.Rigidbody.DORotate(Vector3.right * 360 * m_Flips, FlipTime * Mathf.Abs(m_Flips), RotateMode.FastBeyond360)
 						  .SetEase(Ease.InOutSine);
 			}
 			else
@@ -410,14 +410,14 @@ public class CarBehaviour : LifeCycleAttacher, ICoreLoopEvents, IGameLoopEvents,
 		}
 		else if(rand == 1)
 		{
-			this.Rigidbody.DORotate(Vector3.forward * 360 * m_DummyFloat, FlipTime * Mathf.Abs(m_DummyFloat), RotateMode.FastBeyond360)
+			this.Rigidbody.DORotate(Vector3.forward * 360 * m_Flips, FlipTime * Mathf.Abs(m_Flips), RotateMode.FastBeyond360)
 						  .SetEase(Ease.InOutSine);
 		}
 		else
 		{
 			// LocalAxisAdd spins around the car's own axis; SetAirFinalRotation then levels the
 			// car when it finishes.
-			this.Rigidbody.DORotate(Vector3.forward * 360 * m_DummyFloat, FlipTime * Mathf.Abs(m_DummyFloat), RotateMode.LocalAxisAdd)
+			this.Rigidbody.DORotate(Vector3.forward * 360 * m_Flips, FlipTime * Mathf.Abs(m_Flips), RotateMode.LocalAxisAdd)
 						  .SetEase(Ease.InOutSine)
 						  .OnComplete(SetAirFinalRotation);
 		}

@@ -20,7 +20,7 @@ public class CollectiblesManager : LifeCycleAttacher, ICoreLoopEvents
     [Tooltip("When the car passes along side the collectible but don't pick it up")]
     public float TimeToDisappearCollectible = 0.5f;
 
-    private int m_DummyInt = 0;
+    private int m_CollectibleIndex = 0;
     /// <summary>
     /// Assumes the enum values run 0..n-1 with no gaps, because SpawnRandom casts the index
     /// straight to the enum.
@@ -61,16 +61,16 @@ public class CollectiblesManager : LifeCycleAttacher, ICoreLoopEvents
     /// </summary>
     public void SpawnRandom(Vector3 i_Position)
     {
-        m_DummyInt = UnityEngine.Random.Range(0, m_CollectiblesEnumCount);
+        m_CollectibleIndex = UnityEngine.Random.Range(0, m_CollectiblesEnumCount);
 
         for (int i = 0; i < m_CollectiblesEnumCount; i++)
         {
-            if (SpawnCollectible(((eCollectibles) m_DummyInt), i_Position))
+            if (SpawnCollectible(((eCollectibles) m_CollectibleIndex), i_Position))
             {
                 break;
             }
 
-            m_DummyInt = (m_DummyInt + 1) % m_CollectiblesEnumCount;
+            m_CollectibleIndex = (m_CollectibleIndex + 1) % m_CollectiblesEnumCount;
         }
     }
 

@@ -75,9 +75,9 @@ public class EnvironmentManager : LifeCycleAttacher, ICoreLoopEvents
     {
         if (Colors.Length > 0)
         {
-            Color DummyColor = Colors[Random.Range(0, Colors.Length)];
+            Color nextColor = Colors[Random.Range(0, Colors.Length)];
             
-            BackgroundMaterial.DOColor(DummyColor, "_Color1", BackgroundTweenColorDuration).SetEase(Ease.OutQuad).OnComplete(tweenBackgroundColor);
+            BackgroundMaterial.DOColor(nextColor, "_Color1", BackgroundTweenColorDuration).SetEase(Ease.OutQuad).OnComplete(tweenBackgroundColor);
         }
     }
 

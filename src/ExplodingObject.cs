@@ -18,7 +18,7 @@ public class ExplodingObject : LateBehaviour
 
     //==============
 
-    private Rigidbody m_DummyPiece;
+    private Rigidbody m_Piece;
     private List<Rigidbody> ExplodedModelPieces = new List<Rigidbody>();
     private List<Vector3> ExplodedModelPiecesPos = new List<Vector3>();
 
@@ -82,25 +82,25 @@ public class ExplodingObject : LateBehaviour
 
             for (int i = 0; i < ExplodedModelPieces.Count; i++)
             {
-                m_DummyPiece = ExplodedModelPieces[i];
-                m_DummyPiece.isKinematic = false;
+                m_Piece = ExplodedModelPieces[i];
+                m_Piece.isKinematic = false;
 
                 if (i_ExplodeFromCenter)
                 {
-                    m_DummyPiece.AddExplosionForce(Random.Range(Env.ExplosionForceRange.x, Env.ExplosionForceRange.y),
+                    m_Piece.AddExplosionForce(Random.Range(Env.ExplosionForceRange.x, Env.ExplosionForceRange.y),
                         transform.parent.position, Env.ExplosionRadius, Random.Range(Env.ExplosionUpModifierRange.x, Env.ExplosionUpModifierRange.y), ForceMode.Impulse);
                 }
                 else
                 {
-                    m_DummyPiece.AddExplosionForce(Random.Range(Env.ExplosionForceRange.x, Env.ExplosionForceRange.y),
+                    m_Piece.AddExplosionForce(Random.Range(Env.ExplosionForceRange.x, Env.ExplosionForceRange.y),
                         GameManager.Refs.Car.transform.position, Env.ExplosionRadius, Random.Range(Env.ExplosionUpModifierRange.x, Env.ExplosionUpModifierRange.y), ForceMode.Impulse);
                 }
 
                 // Sideways impulse in ±HorizontalForce spreads pieces across the road, not just
                 // forward.
-                m_DummyPiece.AddForce(Vector3.right * Random.Range(-Env.HorizontalForce, Env.HorizontalForce), ForceMode.Impulse);
+                m_Piece.AddForce(Vector3.right * Random.Range(-Env.HorizontalForce, Env.HorizontalForce), ForceMode.Impulse);
 
-                m_DummyPiece.AddTorque(Vector3.right * Random.Range(-Env.Torque, Env.Torque) +
+                m_Piece.AddTorque(Vector3.right * Random.Range(-Env.Torque, Env.Torque) +
                                   Vector3.up * Random.Range(-Env.Torque, Env.Torque) +
                                   Vector3.forward * Random.Range(-Env.Torque, Env.Torque), ForceMode.Impulse);
             }

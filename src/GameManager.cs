@@ -73,12 +73,12 @@ public class GameManager : GameManagerBase, IInitializationEvents
             // skipped even when a locked shop car exists.
             for (int i = 0; i < StorageManager.CarsData.Length; i++)
             {
-                CarData DummyCarData = StorageManager.CarsData.GetRandomItem();
+                CarData randomCarData = StorageManager.CarsData.GetRandomItem();
 
-                if (DummyCarData != null && DummyCarData.UnlockMode == CarUnlockMode.Diamonds &&
-                    !StorageManager.StorageData.IsCarUnlocked(DummyCarData.name))
+                if (randomCarData != null && randomCarData.UnlockMode == CarUnlockMode.Diamonds &&
+                    !StorageManager.StorageData.IsCarUnlocked(randomCarData.name))
                 {
-                    OfferCarData = DummyCarData;
+                    OfferCarData = randomCarData;
 
                     // Short delay, likely so other start-up screens open first.
                     DOVirtual.DelayedCall(0.2f, () => { MenuManager.OpenMenuScreen("Screen_PurchaseOffer"); });

@@ -40,8 +40,8 @@ public class LevelManager : LevelManagerBase
     int m_CurrSpawnObstacles;
     LevelData m_CurrentLevelData;
     bool m_PlayedHighscoreSound;
-    GameObject m_DummyGameObject;
-    int m_DummyInt;
+    GameObject m_SpawnedObject;
+    int m_ObstacleIndex;
 
     [ShowInInspector, PropertyOrder(90)]
 	public float CurrLevelDistanceObjective
@@ -221,20 +221,20 @@ public class LevelManager : LevelManagerBase
 
                 // Walks round from a random start to find a non-ramp entry; a list of only ramps
                 // leaves a ramp chosen.
-                m_DummyInt = Random.Range(0, obstaclesPerGroupBlock.Count);
+                m_ObstacleIndex = Random.Range(0, obstaclesPerGroupBlock.Count);
                 for (int iter = 0; iter < obstaclesPerGroupBlock.Count; iter++)
                 {
-                    m_DummyInt = (m_DummyInt + 1) % obstaclesPerGroupBlock.Count;
-                    if (obstaclesPerGroupBlock[m_DummyInt] != ePoolType.LongRamp &&
-                        obstaclesPerGroupBlock[m_DummyInt] != ePoolType.ShortRamp)
+                    m_ObstacleIndex = (m_ObstacleIndex + 1) % obstaclesPerGroupBlock.Count;
+                    if (obstaclesPerGroupBlock[m_ObstacleIndex] != ePoolType.LongRamp &&
+                        obstaclesPerGroupBlock[m_ObstacleIndex] != ePoolType.ShortRamp)
                     {
                         break;
                     }
 
                 }
 
-                m_DummyGameObject = PoolManager.Dequeue(obstaclesPerGroupBlock[m_DummyInt]);
-                m_DummyGameObject.transform.position =
+                m_SpawnedObject = PoolManager.Dequeue(obstaclesPerGroupBlock[m_ObstacleIndex]);
+                m_SpawnedObject.transform.position =
                     Vector3.forward * m_CurrSpawnObstacles * Mathf.Lerp(ObstacleSpawnDistance.x, ObstacleSpawnDistance.y, CurrLevelLerpValue) +
                     Vector3.right * SpawnXPosition * (Random.Range(0, 2) == 0 ? 1 : -1);
 
@@ -243,7 +243,7 @@ public class LevelManager : LevelManagerBase
                 {
                     Singleton<Managers>.Instance.Local.Collectibles.SpawnRandom(Vector3.forward * m_CurrSpawnObstacles *
                                             Mathf.Lerp(ObstacleSpawnDistance.x, ObstacleSpawnDistance.y, CurrLevelLerpValue) + 
-                                            Vector3.right * SpawnXPosition * -Mathf.Sign(m_DummyGameObject.transform.position.x));
+                                            Vector3.right * SpawnXPosition * -Mathf.Sign(m_SpawnedObject.transform.position.x));
                 }
 
                 break;
@@ -258,14 +258,14 @@ public class LevelManager : LevelManagerBase
 	{
 		if (Ramp == ePoolType.LongRamp)
 		{
-			m_DummyGameObject = PoolManager.Dequeue(ePoolType.LongRamp);
-			m_DummyGameObject.transform.position =
+			m_SpawnedObject = PoolManager.Dequeue(ePoolType.LongRamp);
+			m_SpawnedObject.transform.position =
 				Vector3.forward * m_CurrSpawnObstacles * Mathf.Lerp(ObstacleSpawnDistance.x, ObstacleSpawnDistance.y, CurrLevelLerpValue);
 		}
 		else
 		{
-			m_DummyGameObject = PoolManager.Dequeue(ePoolType.ShortRamp);
-			m_DummyGameObject.transform.position =
+			m_SpawnedObject = PoolManager.Dequeue(ePoolType.ShortRamp);
+			m_SpawnedObject.transform.position =
 				(Vector3.right * SpawnXPosition * (Random.Range(0, 2) == 0 ? -1 : 1)) +
 				(Vector3.forward * m_CurrSpawnObstacles * Mathf.Lerp(ObstacleSpawnDistance.x, ObstacleSpawnDistance.y, CurrLevelLerpValue));
 		}
