@@ -16,7 +16,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The jobs around the round: purchases, gift, notifications, about, message box, saving, debug keys,
+    /// The app around the round: purchases, gift, notifications, about, message box, saving, debug keys,
     /// camera and decor, version fetch, mediator restarts, analytics.
     /// </summary>
     public class AppTests

@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The rules the jobs rest on: their branches, thresholds and refusals.
+    /// The game's rules: their branches, thresholds and refusals.
     /// </summary>
     public class RuleTests
     {
